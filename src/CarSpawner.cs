@@ -69,7 +69,7 @@ public class CarSpawner : MonoBehaviour
         FindColliders();
 
         // These quick procedures load the old values for ride height settings and apply them to the current car.
-        Invoke("GetRideValues", 0.1f);
+        GetRideValues();
         // The slider listeners below are attached before this fires, so setting the sliders here
         // calls them and writes the loaded values back under the current carIndex.
         Invoke("SetRideSliders", 0.2f);
@@ -129,8 +129,8 @@ public class CarSpawner : MonoBehaviour
         colors.color = cars[carIndex].carColor.GetColor("_Color");
         colors.SetColorSlidersToPosition();
 
-        // These run after a delay, so they use the height, camber and offset that NextCar and
-        // PreviousCar load with GetRideValues right after Spawn.
+        // These run after a delay, so they use the height, camber and offset that Start, NextCar
+        // and PreviousCar load with GetRideValues right after Spawn.
         Invoke("SetHeightSpawn", 0.1f);
         Invoke("SetCamberSpawn", 0.1f);
         Invoke("SetOffsetSpawn", 0.1f);
