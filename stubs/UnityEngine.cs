@@ -238,7 +238,7 @@ namespace UnityEngine
 
         internal static IEnumerable<Component> Components()
         {
-            return objects.Where(o => o.activeInHierarchy && o.inScene).SelectMany(o => o.components).ToList();
+            return objects.Where(o => o.activeInHierarchy && o.inScene).SelectMany(o => o.components);
         }
 
         internal static void Invoke(MonoBehaviour target, string method, float due)
@@ -329,7 +329,6 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
     }
 
     public struct Color
