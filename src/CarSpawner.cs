@@ -128,6 +128,9 @@ public class CarSpawner : MonoBehaviour
         }
         colors.color = cars[carIndex].carColor.GetColor("_Color");
         colors.SetColorSlidersToPosition();
+        // A car spawned for the first time keeps its stock colour, so BackFromPaint has one to read back.
+        if (!PlayerPrefs.HasKey("CAR_" + carIndex + "_COLORR"))
+            colors.SaveCarColor();
 
         // These run after a delay, so they use the height, camber and offset that Start, NextCar
         // and PreviousCar load with GetRideValues right after Spawn.

@@ -142,16 +142,17 @@ public class GarageTests
     [Fact]
     public void PaintIsKeptOnlyWhenPaidFor()
     {
-        Material paint = spawner.cars[0].carColor;
+        Do("click CarSpawner.NextCar");
+        Material paint = spawner.cars[1].carColor;
         Colors colors = Garage.Find<Colors>();
         Do("slide Colors.sliderG 0.9");
         Do("click Colors.MixColor");
         Assert.Equal(0.9f, paint.GetColor("_Color").g);
         Do("click Colors.PurchasePaint");
         Assert.True(colors.purchasePaint.activeSelf);
-        Assert.Equal(0.1f, PlayerPrefs.GetFloat("CAR_0_COLORG"));
+        Assert.Equal(0.3f, PlayerPrefs.GetFloat("CAR_1_COLORG"));
         Do("click Colors.BackFromPaint");
-        Assert.Equal(0.1f, paint.GetColor("_Color").g);
+        Assert.Equal(0.3f, paint.GetColor("_Color").g);
 
         PlayerPrefs.SetInt("MONEY", 5000);
         Do("slide Colors.sliderG 0.9");
