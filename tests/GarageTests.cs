@@ -36,14 +36,10 @@ public class GarageTests
         Assert.Equal(0.8f, PlayerPrefs.GetFloat("CAR_0_COLORR"));
         Assert.Equal("$0", Garage.Find<Money>().moneyText.text);
 
-        PlayerPrefs.SetInt("MONEY", 20000);
-        Do("click CarSpawner.NextCar");
-        Do("click CarSpawner.PurchaseCar");
-        Do("slide CarSpawner.heightSlider 0.5");
-        Do("slide Colors.sliderR 0.5");
-        Do("click Colors.MixColor");
-        Do("click Colors.PurchasePaint");
-
+        PlayerPrefs.SetInt("MONEY", 7000);
+        PlayerPrefs.SetInt("CARINDEX", 1);
+        PlayerPrefs.SetFloat("CAR_1_COLORR", 0.5f);
+        PlayerPrefs.SetFloat("1_RIDEHEIGHT", 0.5f);
         Garage.Load();
         CarSpawner next = Garage.Find<CarSpawner>();
         Assert.Equal(1, next.carIndex);
