@@ -81,28 +81,16 @@ namespace UnityEngine
             return copy;
         }
 
+        // Takes the object and its children out of the scene; references to them then equal null.
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject gameObject)
-            {
-                gameObject.transform.parent = null;
-                Engine.objects.Remove(gameObject);
-                MarkDestroyed(gameObject);
-            }
-            else
-                obj.destroyed = true;
-        }
-
-        static void MarkDestroyed(GameObject gameObject)
-        {
+            GameObject gameObject = (GameObject)obj;
+            Engine.objects.Remove(gameObject);
             gameObject.destroyed = true;
             foreach (Component component in gameObject.components)
                 component.destroyed = true;
             foreach (Transform child in gameObject.transform.children)
-            {
-                Engine.objects.Remove(child.gameObject);
-                MarkDestroyed(child.gameObject);
-            }
+                Destroy(child.gameObject);
         }
 
         public static void DontDestroyOnLoad(Object target)
