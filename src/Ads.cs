@@ -7,6 +7,7 @@ public class Ads : MonoBehaviour
 {
     InterstitialAd interstitial;
     ScoreListener scoreListener;
+    static Ads instance;
 
     void didCompleteRewardedVideo(CBLocation location, int reward)
     {
@@ -41,6 +42,13 @@ public class Ads : MonoBehaviour
     void Start()
     {
         // Keeps one ad manager across scenes, so interstitials cached here stay usable.
+        // The copy in a scene loaded again removes itself, so a reward is not granted once per copy.
+        if (instance != null)
+        {
+            Destroy(gameObject);
+            return;
+        }
+        instance = this;
         DontDestroyOnLoad(this);
         Cache();
     }

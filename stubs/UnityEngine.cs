@@ -81,10 +81,12 @@ namespace UnityEngine
             return copy;
         }
 
-        // Takes the object and its children out of the scene; references to them then equal null.
+        // Disables the object's behaviours and takes it and its children out of the scene; references to them then equal null.
         public static void Destroy(Object obj)
         {
             GameObject gameObject = (GameObject)obj;
+            foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().Where(b => b.awake && gameObject.activeInHierarchy))
+                behaviour.Call("OnDisable");
             Engine.objects.Remove(gameObject);
             gameObject.destroyed = true;
             foreach (Component component in gameObject.components)
@@ -93,8 +95,10 @@ namespace UnityEngine
                 Destroy(child.gameObject);
         }
 
+        // Keeps the object through the next NewScene.
         public static void DontDestroyOnLoad(Object target)
         {
+            ((target as Component)?.gameObject ?? (GameObject)target).kept = true;
         }
     }
 
@@ -102,7 +106,7 @@ namespace UnityEngine
     {
         public string name;
         public bool activeSelf = true;
-        internal bool prefab;
+        internal bool prefab, kept;
         internal readonly List<Component> components = new List<Component>();
 
         public GameObject(string name)
@@ -237,9 +241,9 @@ namespace UnityEngine
 
         public static void NewScene()
         {
-            foreach (MonoBehaviour behaviour in Components().OfType<MonoBehaviour>().Where(b => b.awake))
+            foreach (MonoBehaviour behaviour in Components().OfType<MonoBehaviour>().Where(b => b.awake && !b.gameObject.kept))
                 behaviour.Call("OnDisable");
-            objects.Clear();
+            objects.RemoveAll(o => !o.kept);
             invokes.Clear();
             Time.time = 0;
         }

@@ -12,6 +12,10 @@ public class GarageTests
 
     public GarageTests()
     {
+        // Each test starts a fresh game, without the ad manager an earlier one kept.
+        Ads kept = Garage.Find<Ads>();
+        if (kept != null)
+            Object.Destroy(kept.gameObject);
         PlayerPrefs.DeleteAll();
         Garage.Load();
         spawner = Garage.Find<CarSpawner>();
@@ -165,6 +169,7 @@ public class GarageTests
     [Fact]
     public void RaceEarningsAreDoubledByChartboostThenUnityAdsThenOnceByTheGrant()
     {
+        Garage.Load(); // the scene loaded again, as on a return to the menu
         ScoreListener score = Garage.Find<ScoreListener>();
         Do("click ScoreListener.AddMoney");
         Assert.Equal(12000, PlayerPrefs.GetInt("MONEY"));
