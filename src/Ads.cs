@@ -77,6 +77,7 @@ public class Ads : MonoBehaviour
         {
             scoreListener = (ScoreListener)FindObjectOfType(typeof(ScoreListener));
             scoreListener.AddMoney();
+            scoreListener.moneyEarned.text = (scoreListener.money * 2).ToString();
             // Once this key is set, HasRewardedVideo stops offering the no-video reward, so the
             // fallback is granted only once per install.
             PlayerPrefs.SetInt("OBREZARACING", 1);
