@@ -124,6 +124,8 @@ public class Colors : MonoBehaviour {
 		sliderR.value = r;
 		sliderG.value = g;
 		sliderB.value = b;
+		// Moving the sliders here fires their listeners, though nothing new was chosen.
+		HidePurchaseButton ();
 		
 	}
 
