@@ -382,13 +382,12 @@ public class CarSpawner : MonoBehaviour
 
     public void SetCamber()
     {
-        float camber = camberValue;
         // Front wheels take half the stored camber and rears a fifth, e.g. slider 0.5, stored 5,
         // gives 2.5 front and 1 rear.
-        wheelColliderFL.GetComponent<RCC_WheelCollider>().camber = camber / 2;
-        wheelColliderFR.GetComponent<RCC_WheelCollider>().camber = camber / 2;
-        wheelColliderRL.GetComponent<RCC_WheelCollider>().camber = camber / 5;
-        wheelColliderRR.GetComponent<RCC_WheelCollider>().camber = camber / 5;
+        wheelColliderFL.GetComponent<RCC_WheelCollider>().camber = camberValue / 2;
+        wheelColliderFR.GetComponent<RCC_WheelCollider>().camber = camberValue / 2;
+        wheelColliderRL.GetComponent<RCC_WheelCollider>().camber = camberValue / 5;
+        wheelColliderRR.GetComponent<RCC_WheelCollider>().camber = camberValue / 5;
         wheelColliderFL.GetComponent<RCC_WheelCollider>().WheelCamber();
         wheelColliderFR.GetComponent<RCC_WheelCollider>().WheelCamber();
         wheelColliderRL.GetComponent<RCC_WheelCollider>().WheelCamber();
