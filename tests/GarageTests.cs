@@ -1,5 +1,5 @@
-// One test a job, through the example's own scene, then the branches the jobs rest on. The engine
-// stand-in keeps static state, so these stay in one class, which xunit runs one test at a time.
+// Each test plays the garage through the example's own scene. The engine stand-in keeps static
+// state, so these stay in one class, which xunit runs one test at a time.
 using System.Linq;
 using ChartboostSDK;
 using UnityEngine;
