@@ -109,7 +109,7 @@ public class CarSpawner : MonoBehaviour
 
     public void Spawn(int carIndex)
     {
-        spawnedCar = Instantiate(cars[carIndex].model, transform.position, transform.rotation) as Transform;
+        spawnedCar = Instantiate(cars[carIndex].model, transform.position, transform.rotation);
         wheelChanger.carIndex = carIndex;
         Invoke("StartWheel", 0.1f * Time.deltaTime); // ? timing this situation is a little trickyg
 
