@@ -81,12 +81,14 @@ namespace UnityEngine
             return copy;
         }
 
-        // Disables the object's behaviours and takes it and its children out of the scene; references to them then equal null.
+        // Disables the object's behaviours and takes it and its children out of the scene;
+        // references to them then equal null.
         public static void Destroy(Object obj)
         {
             GameObject gameObject = (GameObject)obj;
-            foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().Where(b => b.awake && gameObject.activeInHierarchy))
-                behaviour.Call("OnDisable");
+            if (gameObject.activeInHierarchy)
+                foreach (MonoBehaviour behaviour in gameObject.components.OfType<MonoBehaviour>().Where(b => b.awake))
+                    behaviour.Call("OnDisable");
             Engine.objects.Remove(gameObject);
             gameObject.destroyed = true;
             foreach (Component component in gameObject.components)
